@@ -35,7 +35,7 @@ CONF
 nohup fastcgi-mono-server4 /applications=/:"$root" /socket=tcp:127.0.0.1:9000 > /tmp/trlplan-mono.log 2>&1 &
 nginx -c /tmp/trlplan-nginx.conf
 for i in $(seq 60); do
-    curl -s -o /dev/null http://127.0.0.1:8080/stubs/Login.aspx && break
+    curl -sf -o /dev/null http://127.0.0.1:8080/src/FrmTrlPlanReport01/Default.aspx && break
     sleep 1
 done
 

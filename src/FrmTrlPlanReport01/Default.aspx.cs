@@ -246,10 +246,6 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
 
                     Data_Sum = objReportFun.Reset_Data(Data_Sum);
 
-                    // Clearing the previous code makes the next row take its own code again at the
-                    // top of the loop, so the assignment just above has no lasting effect.
-                    oulOutlayCode_Prev = "";
-
                 }
 
                 DataRow newrow = dt.NewRow();
