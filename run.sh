@@ -13,6 +13,7 @@ mariadb < db/schema.sql
 dotnet build TrlPlanReport.csproj
 
 pkill -f fastcgi-mono-server4 || true
+while pgrep -f fastcgi-mono-server4 >/dev/null; do sleep 1; done
 pkill -f "nginx -c /tmp/trlplan-nginx.conf" || true
 cat > /tmp/trlplan-nginx.conf <<CONF
 pid /tmp/trlplan-nginx.pid;
@@ -34,10 +35,7 @@ http {
 CONF
 nohup fastcgi-mono-server4 /applications=/:"$root" /socket=tcp:127.0.0.1:9000 > /tmp/trlplan-mono.log 2>&1 &
 nginx -c /tmp/trlplan-nginx.conf
-for i in $(seq 60); do
-    curl -sf -o /dev/null http://127.0.0.1:8080/src/FrmTrlPlanReport01/Default.aspx && break
-    sleep 1
-done
+timeout 120 sh -c 'until curl -sf -o /dev/null http://127.0.0.1:8080/src/FrmTrlPlanReport01/Default.aspx; do sleep 1; done'
 
 if [ "$1" = test ]; then
     dotnet test tests/Tests.csproj
