@@ -12,9 +12,9 @@ mysqladmin ping >/dev/null 2>&1 || service mariadb start
 mariadb < db/schema.sql
 dotnet build TrlPlanReport.csproj
 
-pkill -f fastcgi-mono-server4 || true
-while pgrep -f fastcgi-mono-server4 >/dev/null; do sleep 1; done
-pkill -f "nginx -c /tmp/trlplan-nginx.conf" || true
+server="fastcgi-mono-server4|nginx -c /tmp/trlplan-nginx.conf"
+pkill -f "$server" || true
+while pgrep -f "$server" >/dev/null; do sleep 1; done
 cat > /tmp/trlplan-nginx.conf <<CONF
 pid /tmp/trlplan-nginx.pid;
 error_log /tmp/trlplan-nginx-error.log;
