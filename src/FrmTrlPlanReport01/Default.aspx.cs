@@ -260,6 +260,8 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
                 string oulOutlayName = Data.Rows[i]["oulOutlayName"].ToString();
                 newrow["用途別科目"] = oulOutlayCode + "\r\n" + oulOutlayName;
 
+                string prjNo_Prev = prjNo;
+
                 // The budget is shown and summed only on the first row of each codPrjNo, so
                 // several travellers under one project count its budget once. Example: two rows
                 // for project A with budget 100 add 100, not 200. Only a change from the row just
@@ -309,9 +311,9 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
                     }
                     else
                     {
-                        // prjNo was just set to this row's codPrjNo above, so this test is always
-                        // true here.
-                        if (prjNo == Data.Rows[i]["codPrjNo"].ToString())
+                        // prjNo_Prev holds the codPrjNo of the row above, so only a later member
+                        // of the same project reported with the member above.
+                        if (prjNo_Prev == Data.Rows[i]["codPrjNo"].ToString())
                         {
                             newrow["提出年"] = "與上員一同提出報告";
                         }
@@ -325,7 +327,7 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
                     }
                     else
                     {
-                        if (prjNo == Data.Rows[i]["codPrjNo"].ToString())
+                        if (prjNo_Prev == Data.Rows[i]["codPrjNo"].ToString())
                         {
                             newrow["提出年"] = "與上員一同提出報告";
                         }
