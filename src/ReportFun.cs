@@ -48,22 +48,21 @@ namespace UI.TrlPlanReports.Web
             return ResetData;
         }
 
-        public List<double> Sum_Data(List<double> Orgin, List<string> Data)
+        public List<double> Sum_Data(List<double> Origin, List<string> Data)
         {
-            List<double> SumData = new List<double>();
-            // SumData is the same list as Orgin, not a copy, so the caller's list is changed in
+            // SumData is the same list as Origin, not a copy, so the caller's list is changed in
             // place and the return value is that same list.
-            SumData = Orgin;
+            List<double> SumData = Origin;
 
-            // The loop runs over Data's length, so Data must not have more entries than Orgin or
-            // Orgin[i] throws.
+            // The loop runs over Data's length, so Data must not have more entries than Origin or
+            // Origin[i] throws.
             for (int i = 0; i <= Data.Count - 1; i++)
             {
-                // Because SumData and Orgin are the same list, each Add grows both; with six sums
+                // Because SumData and Origin are the same list, each Add grows both; with six sums
                 // and six entries in Data the list ends up twelve long, and only the first six are
                 // ever read.
                 SumData.Add(0);
-                SumData[i] = Orgin[i];
+                SumData[i] = Origin[i];
                 SumData[i] += ToolsFun.StrFun.atof(Data[i]);
             }
 
