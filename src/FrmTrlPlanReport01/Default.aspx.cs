@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -9,7 +8,6 @@ using DB.Base.BIZ;
 using DB.TrlPlanReports.DAT;
 using ShareFunc;
 using ToolsFun;
-using System.Security.Principal;
 
 namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
 {
@@ -44,8 +42,7 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
                 Response.End();
             }
 
-            var MenuID = Request.QueryString["MenuID"];
-            hdfMenuID.Value = MenuID;
+            hdfMenuID.Value = menu_id;
 
             // Any trlKind other than "1", including an empty value, gets the mainland-China title.
             if (trlKind == "1")
@@ -65,7 +62,7 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
         private void BindShowData()
         {
             // 填入年度
-            ShareFunc.BindDataFunc.BindYearDDL(this.ddlTrlYear, this.DefYear, 3);       // 填入年度
+            ShareFunc.BindDataFunc.BindYearDDL(this.ddlTrlYear, this.DefYear, 3);
             ddlTrlYear.DataBind();
             ddlTrlYear.SelectedValue = this.DefYear.ToString();
 
@@ -87,8 +84,7 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
             DataTable dt = GetReport_Data(ShareFunc.DBConvert.ToInt(year, 0));
             DataTable dtNew = new DataTable();
 
-            DataColumn year_col;
-            year_col = new DataColumn();
+            DataColumn year_col = new DataColumn();
             year_col.ColumnName = "年度";
 
             if (dt.Rows.Count > 0)
@@ -124,20 +120,18 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
         /// </summary>
         private DataTable GetReport_Data(int TrlYear)
         {
-            DataTable dt = new DataTable();
             TrlPlanReport01 objTrlPlanReport01 = new TrlPlanReport01();
 
-            dt = objTrlPlanReport01.SelectData(this.SearchValue, TrlYear);
+            DataTable dt = objTrlPlanReport01.SelectData(this.SearchValue, TrlYear);
 
             return dt;
         }
 
         private Dictionary<string, string> GetTrlKind_Data()
         {
-            DataTable dt = new DataTable();
             TrlPlanReport01 objTrlPlanReport01 = new TrlPlanReport01();
 
-            dt = objTrlPlanReport01.SelectTrlKindData();
+            DataTable dt = objTrlPlanReport01.SelectTrlKindData();
 
             Dictionary<string, string> dicTrlKind = new Dictionary<string, string>();
 
@@ -157,10 +151,9 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
 
         private DataTable GetTrlBudgetSet_Data(int plnTrlAppCode)
         {
-            DataTable dt = new DataTable();
             TrlPlanReport01 objTrlPlanReport01 = new TrlPlanReport01();
 
-            dt = objTrlPlanReport01.SelectTrlBudgetSetData(plnTrlAppCode);
+            DataTable dt = objTrlPlanReport01.SelectTrlBudgetSetData(plnTrlAppCode);
 
             return dt;
         }
@@ -436,7 +429,7 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
 
             // dicSum has entries only if at least one data row was seen, so the final subtotal
             // appears only when there is data. The "合計" total row is always added.
-            if (dicSum.Count() > 0)
+            if (dicSum.Count > 0)
             {
                 DataRow newCounttRow = dt.NewRow();
                 newCounttRow["工作計畫"] = "小    計";
@@ -465,16 +458,14 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
 
         private DataRow Update_Sum_Data(DataRow row, List<double> money)
         {
-            DataRow NewRow = row;
+            row["預算金額"] = money[0];
+            row["決算金額"] = money[1];
+            row["建議項數"] = money[2];
+            row["已採行項數"] = money[3];
+            row["未採行項數"] = money[4];
+            row["研議中項數"] = money[5];
 
-            NewRow["預算金額"] = money[0];
-            NewRow["決算金額"] = money[1];
-            NewRow["建議項數"] = money[2];
-            NewRow["已採行項數"] = money[3];
-            NewRow["未採行項數"] = money[4];
-            NewRow["研議中項數"] = money[5];
-
-            return NewRow;
+            return row;
         }
     }
 }
