@@ -431,10 +431,10 @@ namespace UI.TrlPlanReports.Web.FrmTrlPlanReport01
             // appears only when there is data. The "合計" total row is always added.
             if (dicSum.Count > 0)
             {
-                DataRow newCounttRow = dt.NewRow();
-                newCounttRow["工作計畫"] = "小    計";
-                newCounttRow = Update_Sum_Data(newCounttRow, Data_Sum);
-                dt.Rows.Add(newCounttRow);
+                DataRow newCountRow = dt.NewRow();
+                newCountRow["工作計畫"] = "小    計";
+                newCountRow = Update_Sum_Data(newCountRow, Data_Sum);
+                dt.Rows.Add(newCountRow);
 
                 countTmp_Total++;
 
